@@ -1,6 +1,7 @@
+extern alias main;
 using System.Linq;
-using Our.Umbraco.uDbCompare;
-using umbraco.cms.businesslogic;
+using main::Our.Umbraco.uDbCompare;
+using main::umbraco.cms.businesslogic;
 using Xunit;
 
 namespace uDbCompareTests
