@@ -26,7 +26,7 @@ namespace Our.Umbraco.uDbCompare
                 {
                     // If the session value is absent, ToString throws. The catch replaces any such
                     // error with a single message, and the original exception is not kept.
-                    return Session["remoteConnectionString"].ToString();
+                    return uDbCompare.RemoteConnectionString.ToString();
                 }
                 catch (Exception)
                 {
