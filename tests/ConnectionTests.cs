@@ -16,7 +16,7 @@ namespace uDbCompareTests
             create.UserId = 0;
             Assert.True(create.Save());
 
-            CMSNode connection = uDbCompareCMSNode.GetAllNodes().Last();
+            CMSNode connection = uDbCompareCMSNode.GetAllNodes().Single(x => x.Text == "Staging");
             Assert.Equal("Staging", connection.Text);
             Assert.Equal("Staging", uDbCompareCMSNode.GetConnectionString(connection.Id));
             Assert.Equal("http://", uDbCompareCMSNode.GetHref(connection.Id));
