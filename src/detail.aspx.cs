@@ -43,7 +43,7 @@ namespace Our.Umbraco.uDbCompare
             string compareName = Request.QueryString["name"];
 
             CompareTypeLabel.Text = compareItem.ToString();
-            NameLabel.Text = compareName;
+            NameLabel.Text = HttpUtility.HtmlEncode(compareName);
 
             DataTable dt = uDbCompare.CompareDetails(compareItem, compareName, currentConnectionString, uDbCompare.RemoteConnectionString);
 

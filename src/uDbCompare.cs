@@ -736,8 +736,8 @@ namespace Our.Umbraco.uDbCompare
                         if (leftChild == null)
                         {
                             //special scenario, reverse case to above:
-                            //only add the right child when its key is not delimited
-                            if (!rightChild.KeyContainsDelimeter && rightChild.Children.Count != 1)
+                            //skip a delimited right child when the left side has a single child
+                            if (!rightChild.KeyContainsDelimeter || leftCompare.Children.Count != 1)
                                 CompareDetails(dt, leftChild, rightChild);
                         }
                     }

@@ -47,7 +47,7 @@ namespace Our.Umbraco.uDbCompare
         public static CMSNode MakeNew(int parentId, int userId, int level, string text)
         {
             CMSNode connection = MakeNew(parentId, objectType, userId, level, text, Guid.NewGuid());
-            CMSNode connectionstring = MakeNew(connection.Id, objectType, userId, level + 1, text, Guid.NewGuid());
+            CMSNode connectionstring = MakeNew(connection.Id, objectType, userId, level + 1, string.Empty, Guid.NewGuid());
             CMSNode href = MakeNew(connection.Id, objectType, userId, level + 1, "http://", Guid.NewGuid());
             
             return connection;

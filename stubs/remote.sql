@@ -24,7 +24,7 @@ insert into cmsDataType values
  (2010, 'EC15C1E5-9D90-422A-AA52-4F7622C63BEA', 'Nvarchar'), (2011, '5E9B75AE-FACE-41C8-B47E-5F4B0FD82F83', 'Ntext'),
  (2012, '71B8AD1A-8DC2-425C-B6B8-FAA158075E63', 'Ntext'), (2013, 'A74EA9C9-8E18-4D2A-8CF6-73C6206C5DA6', 'Nvarchar'),
  (2014, 'EAD69342-F06D-4253-83AC-28000225583B', 'Integer');
-insert into cmsDataTypePreValues values (2012, '2046|Home'), (2012, '2047|News'), (2013, 'Red'), (2013, 'Green');
+insert into cmsDataTypePreValues values (2012, '2046|Home'), (2012, '2047|News'), (2013, 'Red'), (2013, 'Green'), (2013, 'Dark|Green');
 
 insert into cmsContentType values
  (2020, 'home', 'home.gif', 'doc.png', 'The home page', 0), (2021, 'textPage', 'doc.gif', 'doc.png', 'A page of text', 0),

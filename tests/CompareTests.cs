@@ -106,6 +106,9 @@ namespace uDbCompareTests
             Assert.Equal(new[] { "1046|Home", "1047|News" }, preValues.Select(x => (string)x[uDbCompare.left]));
             Assert.Equal(new[] { "2046|Home", "2047|News" }, preValues.Select(x => (string)x[uDbCompare.right]));
             Assert.All(preValues, x => Assert.True(uDbCompare.Compare("preValue", (string)x[uDbCompare.left], (string)x[uDbCompare.right])));
+
+            // A delimited pre-value only the right side has is listed beside the left's several.
+            Assert.Contains(Details(DbCompareItem.DataType, "Approved Color"), x => (string)x[uDbCompare.right] == "Dark|Green");
         }
 
         [Fact]

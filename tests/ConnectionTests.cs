@@ -18,7 +18,7 @@ namespace uDbCompareTests
 
             CMSNode connection = uDbCompareCMSNode.GetAllNodes().Single(x => x.Text == "Staging");
             Assert.Equal("Staging", connection.Text);
-            Assert.Equal("Staging", uDbCompareCMSNode.GetConnectionString(connection.Id));
+            Assert.Equal(string.Empty, uDbCompareCMSNode.GetConnectionString(connection.Id));
             Assert.Equal("http://", uDbCompareCMSNode.GetHref(connection.Id));
 
             uDbCompareCMSNode.SaveConnectionName(connection.Id, "Live");

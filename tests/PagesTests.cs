@@ -110,6 +110,8 @@ namespace uDbCompareTests
                 Assert.Contains("<td style=\"background-color:Green;\">dbtype</td><td>Nvarchar</td><td>Nvarchar</td>", page);
             }
 
+            Assert.Contains("<span id=\"NameLabel\">Fish &amp; Chips &lt;5</span>", Get("src/detail.aspx?id=" + id + "&CompareItem=DataType&name=Fish+%26+Chips+%3C5"));
+
             string invalid = SaveAndCompare(index, "nothing here");
             Assert.Contains("The remote connection string needs a server and a database.", invalid);
             Assert.DoesNotContain("id=\"CompareGridView\"", invalid);
