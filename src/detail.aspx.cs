@@ -88,9 +88,9 @@ namespace Our.Umbraco.uDbCompare
                     bool leftMissing = (bool)drv[uDbCompare.leftDataMissing];
                     bool rightMissing = (bool)drv[uDbCompare.rightDataMissing];
 
-                    string fld = (string)drv[uDbCompare.fieldName];
-                    string l = (string)drv[uDbCompare.left];
-                    string r = (string)drv[uDbCompare.right];
+                    string fieldName = (string)drv[uDbCompare.fieldName];
+                    string leftVal = (string)drv[uDbCompare.left];
+                    string rightVal = (string)drv[uDbCompare.right];
 
                     // A missing side is marked red on its own cell, and only rows present on both
                     // sides are compared. Those rows colour the field name cell green or yellow.
@@ -104,7 +104,7 @@ namespace Our.Umbraco.uDbCompare
                     }
                     else
                     {
-                        if (uDbCompare.Compare(fld, l, r))
+                        if (uDbCompare.Compare(fieldName, leftVal, rightVal))
                             SetCell(e.Row.Cells[0], DbCompareMatch.Matching);
                         else
                             SetCell(e.Row.Cells[0], DbCompareMatch.NonMatching);

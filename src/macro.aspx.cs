@@ -44,16 +44,16 @@ namespace Our.Umbraco.uDbCompare
         private void BindData()
         {
             // This throws if the CompareItem query value is absent or is not an enum member name.
-            DbCompareItem CompareItem = (DbCompareItem)Enum.Parse(typeof(DbCompareItem), Request.QueryString["CompareItem"]);
-            string Name =  Request.QueryString["name"];
+            DbCompareItem compareItem = (DbCompareItem)Enum.Parse(typeof(DbCompareItem), Request.QueryString["CompareItem"]);
+            string compareName = Request.QueryString["name"];
 
-            CompareTypeLabel.Text = CompareItem.ToString();
+            CompareTypeLabel.Text = compareItem.ToString();
 
             // The name comes from the query string, so it is HTML-encoded before display. The
             // compare type shows the parsed enum name instead of the raw input.
-            NameLabel.Text = HttpUtility.HtmlEncode(Name);
+            NameLabel.Text = HttpUtility.HtmlEncode(compareName);
 
-            DataTable dt = uDbCompare.CompareDetails(CompareItem, Name, currentConnectionString, remoteConnectionString);
+            DataTable dt = uDbCompare.CompareDetails(compareItem, compareName, currentConnectionString, remoteConnectionString);
 
             // Columns are added only when the grid has none. RowDataBound relies on this order:
             // field name in cell 0, left in cell 1, right in cell 2. Reordering these columns
@@ -61,20 +61,20 @@ namespace Our.Umbraco.uDbCompare
             if (DetailGridView.Columns.Count == 0)
             {
                 //SetUp columns with correct posisions and headers
-                BoundField b1 = new BoundField();
-                b1.DataField = uDbCompare.fieldName;
-                b1.HeaderText = uDbCompare.fieldName;
-                DetailGridView.Columns.Add(b1);
+                BoundField bfFieldName = new BoundField();
+                bfFieldName.DataField = uDbCompare.fieldName;
+                bfFieldName.HeaderText = uDbCompare.fieldName;
+                DetailGridView.Columns.Add(bfFieldName);
 
-                BoundField b3 = new BoundField();
-                b3.DataField = uDbCompare.left;
-                b3.HeaderText = uDbCompare.GetServerName(currentConnectionString, uDbCompare.left);
-                DetailGridView.Columns.Add(b3);
+                BoundField bfLeftServer = new BoundField();
+                bfLeftServer.DataField = uDbCompare.left;
+                bfLeftServer.HeaderText = uDbCompare.GetServerName(currentConnectionString, uDbCompare.left);
+                DetailGridView.Columns.Add(bfLeftServer);
 
-                BoundField b2 = new BoundField();
-                b2.DataField = uDbCompare.right;
-                b2.HeaderText = uDbCompare.GetServerName(remoteConnectionString, uDbCompare.right);
-                DetailGridView.Columns.Add(b2);
+                BoundField bfRightServer = new BoundField();
+                bfRightServer.DataField = uDbCompare.right;
+                bfRightServer.HeaderText = uDbCompare.GetServerName(remoteConnectionString, uDbCompare.right);
+                DetailGridView.Columns.Add(bfRightServer);
 
             }
 
