@@ -47,8 +47,8 @@ namespace Our.Umbraco.uDbCompare
         public static CMSNode MakeNew(int parentId, int userId, int level, string text)
         {
             CMSNode connection = MakeNew(parentId, objectType, userId, level, text, Guid.NewGuid());
-            CMSNode connectionstring = MakeNew(connection.Id, objectType, userId, level + 1, string.Empty, Guid.NewGuid());
-            CMSNode href = MakeNew(connection.Id, objectType, userId, level + 1, "http://", Guid.NewGuid());
+            MakeNew(connection.Id, objectType, userId, level + 1, string.Empty, Guid.NewGuid());
+            MakeNew(connection.Id, objectType, userId, level + 1, "http://", Guid.NewGuid());
             
             return connection;
         }
@@ -61,17 +61,17 @@ namespace Our.Umbraco.uDbCompare
 
         public static string GetConnectionString(int nodeId)
         {
-            CMSNode connectionString = GetChildNode(nodeId, ChildNodeType.ConnectionString);
-            if(connectionString != null)
-                return connectionString.Text;
+            CMSNode connectionStringNode = GetChildNode(nodeId, ChildNodeType.ConnectionString);
+            if(connectionStringNode != null)
+                return connectionStringNode.Text;
             return string.Empty;
         }
 
         public static string GetHref(int nodeId)
         {
-            CMSNode href = GetChildNode(nodeId, ChildNodeType.Href);
-            if(href != null)
-                return href.Text;
+            CMSNode hrefNode = GetChildNode(nodeId, ChildNodeType.Href);
+            if(hrefNode != null)
+                return hrefNode.Text;
             return string.Empty;
         }
 
@@ -122,15 +122,15 @@ namespace Our.Umbraco.uDbCompare
             bool nodeSaved = false;
             if (nodeId > 0)
             {
-                CMSNode connectionstring = GetChildNode(nodeId, ChildNodeType.ConnectionString);
-                if (connectionstring != null)
+                CMSNode connectionStringNode = GetChildNode(nodeId, ChildNodeType.ConnectionString);
+                if (connectionStringNode != null)
                 {
-                    connectionstring.Text = connectionString;
+                    connectionStringNode.Text = connectionString;
                     nodeSaved = true;
                 }
                 if (!nodeSaved)
                 {
-                    CMSNode node = CMSNode.MakeNew(nodeId, objectType, 0, 2, connectionString, Guid.NewGuid());
+                    CMSNode.MakeNew(nodeId, objectType, 0, 2, connectionString, Guid.NewGuid());
                 }
             }
         }
@@ -144,15 +144,15 @@ namespace Our.Umbraco.uDbCompare
             bool nodeSaved = false;
             if (nodeId > 0)
             {
-                CMSNode Href = GetChildNode(nodeId, ChildNodeType.Href);
-                if (Href != null)
+                CMSNode hrefNode = GetChildNode(nodeId, ChildNodeType.Href);
+                if (hrefNode != null)
                 {
-                    Href.Text = href;
+                    hrefNode.Text = href;
                     nodeSaved = true;
                 }
                 if (!nodeSaved)
                 {
-                    CMSNode node = CMSNode.MakeNew(nodeId, objectType, 0, 2, href, Guid.NewGuid());
+                    CMSNode.MakeNew(nodeId, objectType, 0, 2, href, Guid.NewGuid());
                 }
             }
         }
